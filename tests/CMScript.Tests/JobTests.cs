@@ -2,8 +2,6 @@ namespace CMScript.Tests
 {
     public class PromptTests
     {
-        const string SyntaxError = "Error of Syntax/CM Script";
-
         [Xunit.Fact]
         public void Help_PrintsSyntaxCommandsAndScriptForm()
         {
@@ -19,13 +17,13 @@ namespace CMScript.Tests
         [Xunit.Fact]
         public void Clear_IsACommand()
         {
-            Xunit.Assert.DoesNotContain(SyntaxError, new ProgramRun().Run("Env.Clear()\nEnv.Exit()\n").Output);
+            Xunit.Assert.DoesNotContain(ProgramRun.SyntaxError, new ProgramRun().Run("Env.Clear()\nEnv.Exit()\n").Output);
         }
         [Xunit.Fact]
         public void Sleep_TakesANumberAndRejectsText()
         {
             string Output = new ProgramRun().Run("Env.Sleep()\n50\nEnv.Sleep()\nabc\nEnv.Exit()\n").Output;
-            Xunit.Assert.Contains("Time of sleep: usr/@:Time of sleep: " + SyntaxError + "\nusr/@:", Output);
+            Xunit.Assert.Contains("Time of sleep: usr/@:Time of sleep: " + ProgramRun.SyntaxError + "\nusr/@:", Output);
         }
         [Xunit.Fact]
         public void RunExt_StartsTheProgramOrSaysLoadError()
@@ -41,21 +39,19 @@ namespace CMScript.Tests
         {
             ProgramRun Run = new ProgramRun().Run("Env.Nothing()\nEnv.Exit()\nEnv.Echo()\nnot reached\n");
             Xunit.Assert.Equal(0, Run.ExitCode);
-            Xunit.Assert.Equal("usr/@:" + SyntaxError + "\nusr/@:", Run.Output);
+            Xunit.Assert.Equal("usr/@:" + ProgramRun.SyntaxError + "\nusr/@:", Run.Output);
         }
     }
 
     public class ScriptTests
     {
-        const string SyntaxError = "Error of Syntax/CM Script";
-
         [Xunit.Fact]
         public void Run_RunsTheScriptInOrderAndGoesOnAfterAnUnknownLine()
         {
             ProgramRun Run = new ProgramRun();
             Run.Write("first.cms", "8\nEnv.Echo()\none\nEnv.Br()\nEnv.Nothing()\nEnv.Sleep()\n10\nEnv.Echo()\ntwo\n");
             Run.Run("Env.Run()\nfirst\nEnv.Exit()\n");
-            Xunit.Assert.Contains("(.cms): one\n\n" + SyntaxError + "\ntwo\nusr/@:", Run.Output);
+            Xunit.Assert.Contains("(.cms): one\n\n" + ProgramRun.SyntaxError + "\ntwo\nusr/@:", Run.Output);
         }
         [Xunit.Fact]
         public void Run_MissingScriptOrCountIsASyntaxError()
@@ -63,7 +59,7 @@ namespace CMScript.Tests
             ProgramRun Run = new ProgramRun();
             Run.Write("nocount.cms", "Env.Echo()\nnot run\n");
             Run.Run("Env.Run()\nmissing\nEnv.Run()\nnocount\nEnv.Exit()\n");
-            Xunit.Assert.Equal(2, Run.Output.Split(SyntaxError).Length - 1);
+            Xunit.Assert.Equal(2, Run.Output.Split(ProgramRun.SyntaxError).Length - 1);
             Xunit.Assert.DoesNotContain("not run", Run.Output);
         }
         [Xunit.Fact]
@@ -97,8 +93,6 @@ namespace CMScript.Tests
 
     public class PluginTests
     {
-        const string Served = "2\nEnv.Echo()\nHello from the plugin server\n";
-
         [Xunit.Fact]
         public void Install_WritesBasicsThatRuns()
         {
@@ -125,7 +119,7 @@ namespace CMScript.Tests
             {
                 System.Threading.Thread.Sleep(50);
             }
-            Xunit.Assert.Equal(Served, Run.Read("plugins/Hello.cms"));
+            Xunit.Assert.Equal(System.IO.File.ReadAllText(System.IO.Path.Combine(ProgramRun.Stubs(), "plugin-server/CMScript/Plugins/Hello.cms")), Run.Read("plugins/Hello.cms"));
         }
         [Xunit.Fact]
         public void Use_InAScriptInstallsDownloadsAndAutoRunsThePlugin()

@@ -3,6 +3,7 @@ namespace CMScript.Tests
     // Runs CMScript.dll as its users do: in a working folder, the commands on its standard input.
     internal class ProgramRun
     {
+        public const string SyntaxError = "Error of Syntax/CM Script";
         public string Folder = System.IO.Directory.CreateTempSubdirectory("cmscript").FullName;
         public string Output;
         public int ExitCode;
