@@ -98,7 +98,7 @@ namespace CMScript
                 }
 
                 System.Console.ForegroundColor = System.ConsoleColor.Yellow;
-                System.IO.StreamReader FileRead = new System.IO.StreamReader(@File + ".cms");
+                using System.IO.StreamReader FileRead = new System.IO.StreamReader(@File + ".cms");
                 string LineNum = FileRead.ReadLine();
                 string LastAutoRun = null;
                 int Line = 0; int var_read = 0;
@@ -205,7 +205,7 @@ namespace CMScript
                             System.Console.ForegroundColor = System.ConsoleColor.Blue;
                             System.Console.Write("[#####]");
                             ext.Arguments = "https://plugins.example/CMScript/Plugins/" + System.Uri.EscapeDataString(var ?? "") + ".cms";
-                            System.Diagnostics.Process.Start(ext);
+                            System.Diagnostics.Process.Start(ext).WaitForExit();
                             System.Console.ForegroundColor = System.ConsoleColor.Green;
                             System.Console.Write(" Done\n");
                             System.Threading.Thread.Sleep(1000);
@@ -331,7 +331,7 @@ namespace CMScript
                     System.Console.ForegroundColor = System.ConsoleColor.Blue;
                     System.Console.Write("[#####]");
                     ext.Arguments = "https://plugins.example/CMScript/Plugins/" + System.Uri.EscapeDataString(LibName ?? "") + ".cms";
-                    System.Diagnostics.Process.Start(ext);
+                    System.Diagnostics.Process.Start(ext).WaitForExit();
                 }
                 System.Console.ForegroundColor = System.ConsoleColor.Green;
                 System.Console.Write(" Done\n");
@@ -364,6 +364,7 @@ namespace CMScript
                 {
                     switch (ExecCmd)
                     {
+                        case null:
                         case "Env.Exit()":
                             System.Console.ForegroundColor = System.ConsoleColor.Gray;
                             System.Environment.Exit(0);

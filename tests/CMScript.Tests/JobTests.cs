@@ -40,6 +40,7 @@ namespace CMScript.Tests
             ProgramRun Run = new ProgramRun().Run("Env.Nothing()\nEnv.Exit()\nEnv.Echo()\nnot reached\n");
             Xunit.Assert.Equal(0, Run.ExitCode);
             Xunit.Assert.Equal("usr/@:" + ProgramRun.SyntaxError + "\nusr/@:", Run.Output);
+            Xunit.Assert.Equal(0, new ProgramRun().Run("Env.Echo()\nno exit\n").ExitCode);
         }
     }
 
@@ -112,13 +113,9 @@ namespace CMScript.Tests
         [Xunit.Fact]
         public void Use_DownloadsAServedPluginAndChecksAnInstalledOne()
         {
-            ProgramRun Run = new ProgramRun().WithWget().Run("Env.Install()\nEnv.Use()\nHello\nEnv.Use()\nBasics\nEnv.Exit()\n");
+            ProgramRun Run = new ProgramRun().WithWget().Run("Env.Install()\nEnv.Use()\nHello\nEnv.Run()\nplugins/Hello\nEnv.Use()\nBasics\nEnv.Exit()\n");
+            Xunit.Assert.Contains("Hello from the plugin server\n", Run.Output);
             Xunit.Assert.Contains("Checking Basics", Run.Output);
-            System.Diagnostics.Stopwatch Waited = System.Diagnostics.Stopwatch.StartNew();
-            while (System.IO.File.Exists(System.IO.Path.Combine(Run.Folder, "plugins/Hello.cms")) == false && Waited.ElapsedMilliseconds < 10000)
-            {
-                System.Threading.Thread.Sleep(50);
-            }
             Xunit.Assert.Equal(System.IO.File.ReadAllText(System.IO.Path.Combine(ProgramRun.Stubs(), "plugin-server/CMScript/Plugins/Hello.cms")), Run.Read("plugins/Hello.cms"));
         }
         [Xunit.Fact]

@@ -29,9 +29,10 @@ namespace CMScript.Tests
         {
             return System.IO.File.ReadAllText(System.IO.Path.Combine(Folder, Name));
         }
+        // The stand-in wget.exe, slowed to a download that outlasts the program's one-second pause.
         public ProgramRun WithWget()
         {
-            System.IO.File.Copy(System.IO.Path.Combine(Stubs(), "wget.exe"), System.IO.Path.Combine(Folder, "wget.exe"));
+            Write("wget.exe", "#!/bin/sh\nsleep 2\nexec '" + System.IO.Path.Combine(Stubs(), "wget.exe") + "' \"$@\"\n");
             return this;
         }
         public ProgramRun Run(string Input)
